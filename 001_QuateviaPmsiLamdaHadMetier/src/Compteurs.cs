@@ -1,0 +1,257 @@
+using System.Runtime.CompilerServices;
+
+namespace Quatevia.Pmsi.LamdaHad.Metier
+{
+	/// <summary>
+	/// Holds the run totals in static fields, so every instance and every caller in the process
+	/// reads and writes the same values. Creating a Compteurs object gives no separate set of
+	/// totals.
+	/// </summary>
+	internal class Compteurs
+	{
+		/// <summary>
+		/// Counts are stored as double rather than an integer type. Whole numbers stay exact up to
+		/// 2^53, and incrementing with += 1 never overflows or wraps the way an int would.
+		/// </summary>
+		private static double _nbRpssArchive;
+
+		private static double _nbRpssInterface;
+
+		private static double _nbRpssNouveaux;
+
+		private static double _nbRpssModifies;
+
+		private static double _nbRpssSupprimes;
+
+		private static double _nbAnoHospArchive;
+
+		private static double _nbAnoHospInterface;
+
+		private static double _nbAnoHospModifies;
+
+		private static double _nbMedNouveaux;
+
+		private static double _nbMedModifies;
+
+		private static double _nbMedSupprimes;
+
+		private static double _nbRpssAnnuleRemplace;
+
+		private static double _nbRpssDifferents;
+
+		/// <summary>
+		/// The setter replaces the value outright, so a caller that wants to accumulate must read,
+		/// add and write back. Two callers doing this at the same time have no lock around the
+		/// read-modify-write.
+		/// </summary>
+		public static double NbMedNouveaux
+		{
+			[MethodImpl(MethodImplOptions.NoInlining)]
+			get
+			{
+				return _nbMedNouveaux;
+			}
+			[MethodImpl(MethodImplOptions.NoInlining)]
+			set
+			{
+				_nbMedNouveaux = value;
+			}
+		}
+
+		public static double NbMedModifies
+		{
+			[MethodImpl(MethodImplOptions.NoInlining)]
+			get
+			{
+				return _nbMedModifies;
+			}
+			[MethodImpl(MethodImplOptions.NoInlining)]
+			set
+			{
+				_nbMedModifies = value;
+			}
+		}
+
+		public static double NbMedSupprimes
+		{
+			[MethodImpl(MethodImplOptions.NoInlining)]
+			get
+			{
+				return _nbMedSupprimes;
+			}
+			[MethodImpl(MethodImplOptions.NoInlining)]
+			set
+			{
+				_nbMedSupprimes = value;
+			}
+		}
+
+		public static double NbRpssAnnuleRemplace
+		{
+			[MethodImpl(MethodImplOptions.NoInlining)]
+			get
+			{
+				return _nbRpssAnnuleRemplace;
+			}
+			[MethodImpl(MethodImplOptions.NoInlining)]
+			set
+			{
+				_nbRpssAnnuleRemplace = value;
+			}
+		}
+
+		public static double NbRpssArchive
+		{
+			[MethodImpl(MethodImplOptions.NoInlining)]
+			get
+			{
+				return _nbRpssArchive;
+			}
+			[MethodImpl(MethodImplOptions.NoInlining)]
+			set
+			{
+				_nbRpssArchive = value;
+			}
+		}
+
+		public static double NbRpssInterface
+		{
+			[MethodImpl(MethodImplOptions.NoInlining)]
+			get
+			{
+				return _nbRpssInterface;
+			}
+			[MethodImpl(MethodImplOptions.NoInlining)]
+			set
+			{
+				_nbRpssInterface = value;
+			}
+		}
+
+		public static double NbRpssNouveaux
+		{
+			[MethodImpl(MethodImplOptions.NoInlining)]
+			get
+			{
+				return _nbRpssNouveaux;
+			}
+			[MethodImpl(MethodImplOptions.NoInlining)]
+			set
+			{
+				_nbRpssNouveaux = value;
+			}
+		}
+
+		public static double NbRpssModifies
+		{
+			[MethodImpl(MethodImplOptions.NoInlining)]
+			get
+			{
+				return _nbRpssModifies;
+			}
+			[MethodImpl(MethodImplOptions.NoInlining)]
+			set
+			{
+				_nbRpssModifies = value;
+			}
+		}
+
+		public static double NbRpssSupprimes
+		{
+			[MethodImpl(MethodImplOptions.NoInlining)]
+			get
+			{
+				return _nbRpssSupprimes;
+			}
+			[MethodImpl(MethodImplOptions.NoInlining)]
+			set
+			{
+				_nbRpssSupprimes = value;
+			}
+		}
+
+		public static double NbRpssDifferents
+		{
+			[MethodImpl(MethodImplOptions.NoInlining)]
+			get
+			{
+				return _nbRpssDifferents;
+			}
+			[MethodImpl(MethodImplOptions.NoInlining)]
+			set
+			{
+				_nbRpssDifferents = value;
+			}
+		}
+
+		public static double NbAnoHospArchive
+		{
+			[MethodImpl(MethodImplOptions.NoInlining)]
+			get
+			{
+				return _nbAnoHospArchive;
+			}
+			[MethodImpl(MethodImplOptions.NoInlining)]
+			set
+			{
+				_nbAnoHospArchive = value;
+			}
+		}
+
+		public static double NbAnoHospInterface
+		{
+			[MethodImpl(MethodImplOptions.NoInlining)]
+			get
+			{
+				return _nbAnoHospInterface;
+			}
+			[MethodImpl(MethodImplOptions.NoInlining)]
+			set
+			{
+				_nbAnoHospInterface = value;
+			}
+		}
+
+		public static double NbAnoHospModifies
+		{
+			[MethodImpl(MethodImplOptions.NoInlining)]
+			get
+			{
+				return _nbAnoHospModifies;
+			}
+			[MethodImpl(MethodImplOptions.NoInlining)]
+			set
+			{
+				_nbAnoHospModifies = value;
+			}
+		}
+
+		/// <summary>
+		/// Sets ten of the thirteen totals back to zero before a new run. NbMedModifies,
+		/// NbRpssAnnuleRemplace and NbRpssDifferents are not touched here, so they keep their
+		/// values from earlier runs until a caller assigns them through their setters.
+		/// </summary>
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public static void InitCompteurs()
+		{
+			_nbRpssArchive = 0.0;
+			_nbRpssInterface = 0.0;
+			_nbRpssNouveaux = 0.0;
+			_nbRpssModifies = 0.0;
+			_nbRpssSupprimes = 0.0;
+			_nbAnoHospArchive = 0.0;
+			_nbAnoHospInterface = 0.0;
+			_nbAnoHospModifies = 0.0;
+			_nbMedNouveaux = 0.0;
+			_nbMedSupprimes = 0.0;
+		}
+
+		/// <summary>
+		/// The constructor sets no state of its own; all totals live in the static fields.
+		/// </summary>
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public Compteurs()
+		{
+		}
+	}
+}
