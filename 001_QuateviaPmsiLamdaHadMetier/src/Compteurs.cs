@@ -227,9 +227,7 @@ namespace Quatevia.Pmsi.LamdaHad.Metier
 		}
 
 		/// <summary>
-		/// Sets ten of the thirteen totals back to zero before a new run. NbMedModifies,
-		/// NbRpssAnnuleRemplace and NbRpssDifferents are not touched here, so they keep their
-		/// values from earlier runs until a caller assigns them through their setters.
+		/// Sets the thirteen totals back to zero before a new run.
 		/// </summary>
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public static void InitCompteurs()
@@ -244,6 +242,9 @@ namespace Quatevia.Pmsi.LamdaHad.Metier
 			_nbAnoHospModifies = 0.0;
 			_nbMedNouveaux = 0.0;
 			_nbMedSupprimes = 0.0;
+			_nbMedModifies = 0.0;
+			_nbRpssAnnuleRemplace = 0.0;
+			_nbRpssDifferents = 0.0;
 		}
 
 		/// <summary>

@@ -32,12 +32,12 @@ namespace Quatevia.Pmsi.LamdaHad.Metier.Archive
             string annee;
             string numerofichier = string.Empty;
             string chainePart;
+            // Out parameters must be assigned before the try body can return or the catch
+            // returns, which is why both are cleared first.
+            fichiersIn = null;
+            fichiersOut = null;
             try
             {
-                // Out parameters must be assigned before the try body can return, which is why
-                // both are cleared first.
-                fichiersIn = null;
-                fichiersOut = null;
 
                 chainePart = @"RPS";
 
@@ -80,13 +80,6 @@ namespace Quatevia.Pmsi.LamdaHad.Metier.Archive
                 String message = String.Format("Récupération des fichiers impossible : erreur de l'API PAPRICA\r\n {0}", e.Message);
                 MessageBox.Show(message, "Erreur", MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 return false;
-            }
-            finally
-            {
-                // This finally block runs after every return, so both out values always reach the
-                // caller as null, even when true is returned.
-                fichiersIn = null;
-                fichiersOut = null;
             }
         }
         /// <summary>
@@ -136,12 +129,11 @@ namespace Quatevia.Pmsi.LamdaHad.Metier.Archive
             Moteur.ChaineNomFichierSauvegardeRecherche = string.Empty;
             try
             {
-                // Year and period are fixed here as "2012" and "1012", so only archives named with
-                // those values are searched.
+                // Only archives named with the run's year and period are searched.
                 Moteur.ChaineNomFichierSauvegardeRecherche = SearchBackUpFile(
                    Moteur.ChaineNoFiness,   
-                   (Convert.ToString("2012")),
-                   (Convert.ToString("1012")),
+                   (Convert.ToString(Moteur.ChaineAnnee)),
+                   (Convert.ToString(Moteur.ChainePeriode)),
                    Moteur.ChaineSignatureArchiveEpmsiRecherche,
                    Moteur.DossierSauvegardeRecherche);
             }
@@ -164,10 +156,6 @@ namespace Quatevia.Pmsi.LamdaHad.Metier.Archive
             }
             try
             {
-                // The result of Substring is discarded; this line only throws when ".zip" is
-                // absent, since LastIndexOf then gives -1.
-                Moteur.ChaineNomFichierSauvegardeRecherche.Substring(Moteur.ChaineNomFichierSauvegardeRecherche.LastIndexOf(".zip"));
-
                 // The stored name has its ".zip" suffix removed, so the pair is rebuilt as
                 // "<base>_LAMDA.zip" and "<base>_PAPRICA.zip".
                 String fichierin = Moteur.ChaineNomFichierSauvegardeRecherche + @"_LAMDA.zip"; //in
@@ -227,8 +215,9 @@ Attention : Tous les fichiers de sauvegarde ne peuvent pas être étudiés.
 Veuillez vérifier le chemin suivant : " + dossierSauvegarde);
             }
 
-            // Files are checked in the order Directory.GetFiles returns them and the first
-            // signature match is returned.
+            // Files are checked in ordinal name order, so "<base>.zip" comes before its
+            // "_LAMDA.zip" / "_PAPRICA.zip" companions, and the first signature match is returned.
+            Array.Sort(listeFichiersSauvegarde, StringComparer.Ordinal);
             return SearchSignatureBackUpListFiles(listeFichiersSauvegarde, signature);
 
         }
@@ -312,7 +301,7 @@ Veuillez vérifier le chemin suivant : " + dossierSauvegarde);
                 // file system lists them.
                 Array.Sort<string>(files);
 
-                if (clsignature.VerifSignList(files, laSignature))
+                if (VerifSignList(files, laSignature))
                 {
 
                      //suppression de précaution des fichiers de travail dezipper pour le RecupArchive suivant

@@ -1367,7 +1367,7 @@ namespace Quatevia.Pmsi.LamdaHad.Metier.Export
                               StringsLamdaHad.Separator +
                               datardr[3].ToString().PadLeft(2, '0') +
                               StringsLamdaHad.Separator +
-                              datardr[3].ToString().PadLeft(3, '0') +
+                              datardr[4].ToString().PadLeft(3, '0') +
                               StringsLamdaHad.Separator;
 
                     swRapssIndex.WriteLine(fichier);

@@ -1,13 +1,6 @@
-using Quatevia.Pmsi.LamdaHad.Donnees.Dao;
-using Quatevia.Pmsi.Commun.Library;
-using Quatevia.Pmsi.LamdaHad.Donnees.Param;
 using Quatevia.Pmsi.LamdaHad.Donnees;
-using Quatevia.Pmsi.LamdaHad.Commun;
 using System.Windows.Forms;
-using Quatevia.Pmsi.Commun;
 using Quatevia.Pmsi.Utils;
-using Quatevia.Pmsi.LamdaHad.Donnees.Exchange;
-using Quatevia.Pmsi.LamdaHad.Commun.Exceptions;
 using Quatevia;
 
 namespace Quatevia.Pmsi.LamdaHad.Metier.Rapport

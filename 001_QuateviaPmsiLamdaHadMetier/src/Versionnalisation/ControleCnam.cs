@@ -39,10 +39,9 @@ namespace Quatevia.Pmsi.LamdaHad.Metier.Versionnalisation
             }
             catch (Exception e)
             {
-                // Only the inner exception is passed on, so the stack of the original failure is
-                // lost; its message survives only in the text.
+                // The original failure is passed on as the cause.
                 throw new Exception(@"Somme de contrôle non calculée."
-                                    + Environment.NewLine + e.Message,e.InnerException);
+                                    + Environment.NewLine + e.Message,e);
             }
         }
     }
