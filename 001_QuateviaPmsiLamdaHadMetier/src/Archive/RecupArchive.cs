@@ -237,8 +237,6 @@ Veuillez vérifier le chemin suivant : " + dossierSauvegarde);
             //Test de la sauvegarde effectué par LAMDA
             string[] infoPaprica = { ".yrtnoy", "tuon", "11ssxip" };
 
-            Signature clsignature = new Signature();
-
             // All candidates share this one working folder, so it must be emptied between
             // archives.
             string repTravail = Rep.RepTravail + "DEZ";
