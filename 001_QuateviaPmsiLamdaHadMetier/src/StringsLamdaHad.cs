@@ -48,8 +48,8 @@ namespace Quatevia.Pmsi.LamdaHad.Metier
         public const string OrderByRSINdex = " ORDER BY NouveauNumero, NumeroOrdre";
         public const string RequeteRSBeforeIndex = RequeteRSIndex;
         public const string GroupByRSIndex = " GROUP BY NouveauNumero, Identifiant, IndexNumero, IndexRang, IndexSequence ORDER BY MIN(NumeroOrdre)";
-        // Champs 1 à 4 des séquences à ajouter, les lignes d'un même identifiant ensemble
-        public const string RequeteRSBeforeIndexListeAAjouter = "SELECT NouveauNumero, Identifiant, IndexNumero, IndexRang, IndexSequence FROM RS r WHERE TypeModif = 'A' ORDER BY (SELECT MIN(NumeroOrdre) FROM RS r2 WHERE r2.TypeModif = 'A' AND r2.Identifiant = r.Identifiant), NumeroOrdre";
+        // Champs 1 à 5 des séquences à ajouter, les lignes d'un même identifiant ensemble
+        public const string RequeteRSBeforeIndexListeAAjouter = "SELECT NouveauNumero, Identifiant, IndexNumero, IndexRang, IndexSequence, IndexLibelle FROM RS r WHERE TypeModif = 'A' ORDER BY (SELECT MIN(NumeroOrdre) FROM RS r2 WHERE r2.TypeModif = 'A' AND r2.Identifiant = r.Identifiant), NumeroOrdre";
 
         // 0 nouveau numéro ; 1 identifiant et 2 numéro d'ordre (journalisés seulement) ; 3 racine DOR
         // (4) ; 4 séquence DOR (4) ; 5 type d'opération ; 6 numéro d'opération

@@ -90,11 +90,11 @@ namespace Quatevia.Pmsi.LamdaHad.Donnees
                 // after it are then not run.
                 Commande.CommandText = "CREATE UNIQUE INDEX IF NOT EXISTS [traitementrapss_tmptrav.depidentif/trihospi/datesortie/rangfacture] ON traitemenRapss_tmptrav(depidentif,trihospi,datesortie,rangfacture  ASC) ";
                 Commande.ExecuteNonQuery();
-                Commande.CommandText = "CREATE  INDEX IF NOT EXISTS [traitementrapss.version] ON traitemenRapss_tmptrav(version ASC) ";
+                Commande.CommandText = "CREATE  INDEX IF NOT EXISTS [traitementrapss_tmptrav.version] ON traitemenRapss_tmptrav(version ASC) ";
                 Commande.ExecuteNonQuery();
                 Commande.CommandText = "CREATE UNIQUE INDEX IF NOT EXISTS [traitementrapss_tmp.depidentif/trihospi/datesortie/rangfacture] ON traitemenRapss_tmp(depidentif,trihospi,datesortie,rangfacture  ASC) ";
                 Commande.ExecuteNonQuery();
-                Commande.CommandText = "CREATE  INDEX IF NOT EXISTS [traitementrapss.version] ON traitemenRapss_tmp(version ASC) ";
+                Commande.CommandText = "CREATE  INDEX IF NOT EXISTS [traitementrapss_tmp.version] ON traitemenRapss_tmp(version ASC) ";
                 Commande.ExecuteNonQuery();
 
 

@@ -3,7 +3,6 @@ using System.IO;
 using System.IO.Compression;
 using System.Linq;
 using System.Security.Cryptography;
-using System.Text;
 using Quatevia.Pmsi.LamdaHad.Metier;
 using Quatevia.Pmsi.LamdaHad.Metier.Archive;
 using Xunit;
@@ -13,24 +12,29 @@ namespace LamdaHad.Tests
     public class ArchiveTests
     {
         /// <summary>
-        /// Dossier de sauvegarde avec les trois zips d'une transmission ; rend leur signature (MD5
-        /// du contenu de a.txt, de X.zip, puis de b.txt, de X_PAPRICA.zip).
+        /// Dossier de sauvegarde avec deux transmissions, chacune <nom>.zip (la transmission
+        /// archivée) et <nom>_PAPRICA.zip : A, listée d'abord, d'une autre signature, puis X ; rend
+        /// la signature de X (MD5 du contenu de ses fichiers dans l'ordre de leurs noms).
         /// </summary>
         internal static string CreerSauvegardes(string dossier)
         {
-            string sources = Path.Combine(dossier, "Sources");
-            string baseZip = Path.Combine(Moteur.DossierSauvegardeRecherche, Jeu.Finess + "_2012_12_X");
             Directory.CreateDirectory(Moteur.DossierSauvegardeRecherche);
-            Directory.CreateDirectory(Path.Combine(sources, "Signe"));
-            Directory.CreateDirectory(Path.Combine(sources, "Paprica"));
-            File.WriteAllText(Path.Combine(sources, "Signe", "a.txt"), "contenu a");
-            File.WriteAllText(Path.Combine(sources, "Paprica", "b.txt"), "contenu b");
-            Jeu.EcrireArchive(Path.Combine(sources, "Lamda"));
-            ZipFile.CreateFromDirectory(Path.Combine(sources, "Signe"), baseZip + ".zip");
-            ZipFile.CreateFromDirectory(Path.Combine(sources, "Lamda"), baseZip + "_LAMDA.zip");
-            ZipFile.CreateFromDirectory(Path.Combine(sources, "Paprica"), baseZip + "_PAPRICA.zip");
+            string lamda = null, paprica = null;
+            foreach (string nom in new[] { "A", "X" })
+            {
+                string baseZip = Path.Combine(Moteur.DossierSauvegardeRecherche, Jeu.Finess + "_2012_12_" + nom);
+                lamda = Path.Combine(dossier, "Sources", nom, "Lamda");
+                paprica = Path.Combine(dossier, "Sources", nom, "Paprica");
+                Jeu.EcrireArchive(lamda);
+                Directory.CreateDirectory(paprica);
+                File.WriteAllText(Path.Combine(paprica, "PAPRICA.txt"), "paprica " + nom);
+                ZipFile.CreateFromDirectory(lamda, baseZip + ".zip");
+                ZipFile.CreateFromDirectory(paprica, baseZip + "_PAPRICA.zip");
+            }
+            byte[] contenu = Directory.GetFiles(lamda).Concat(Directory.GetFiles(paprica))
+                .OrderBy(Path.GetFileName, StringComparer.Ordinal).SelectMany(File.ReadAllBytes).ToArray();
             using (MD5 md5 = MD5.Create())
-                return string.Concat(md5.ComputeHash(Encoding.ASCII.GetBytes("contenu acontenu b")).Select(o => o.ToString("x2")));
+                return string.Concat(md5.ComputeHash(contenu).Select(o => o.ToString("x2")));
         }
 
         [Fact]
@@ -65,12 +69,13 @@ namespace LamdaHad.Tests
             Directory.CreateDirectory(dossierIn);
             File.WriteAllText(Path.Combine(dossierIn, "ancien.txt"), "");
 
-            Assert.True(RecupArchive.RecuperationArchive(dossierIn, dossierOut));
+            using (FermeBoites boites = new FermeBoites())
+                Assert.True(RecupArchive.RecuperationArchive(dossierIn, dossierOut), string.Join(", ", boites.Titres));
 
             Assert.Equal(Path.Combine(Moteur.DossierSauvegardeRecherche, Jeu.Finess + "_2012_12_X"), Moteur.ChaineNomFichierSauvegardeRecherche);
             Assert.Equal(new[] { "ANO.txt", "EHPA.txt", "LEG.txt", "MED.txt", "RAPSS.txt", "STA.txt" },
                 Directory.GetFiles(dossierIn).Select(Path.GetFileName).OrderBy(n => n, StringComparer.Ordinal));
-            Assert.Equal("contenu b", File.ReadAllText(Path.Combine(dossierOut, "b.txt")));
+            Assert.Equal("paprica X", File.ReadAllText(Path.Combine(dossierOut, "PAPRICA.txt")));
         }
 
         [Fact]

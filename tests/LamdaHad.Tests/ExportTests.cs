@@ -25,9 +25,10 @@ namespace LamdaHad.Tests
         {
             PreparerExport(true);
 
-            Assert.True(CreerFichiersExport.Generer());
+            using (FermeBoites boites = new FermeBoites())
+                Assert.True(CreerFichiersExport.Generer(), string.Join(", ", boites.Titres));
 
-            // after : nouvelles lignes de l'interface, renumérotées et triées
+            // after : nouvelles lignes de l'interface, renumérotées et triées (00015, sans nouveau numéro, n'est pas écrit)
             Assert.Equal(new[] { Rapss("00001", "A001", "B001"), Rapss("00002", "A002", "B002"), Rapss("00002", "A003", "B003") }, File.ReadAllLines(Moteur.FichierRapssAfter));
             Assert.Equal(new[] { Sta("00001", "A001"), Sta("00002", "A002"), Sta("00002", "A003") }, File.ReadAllLines(Moteur.FichierStaAfter));
             Assert.Equal(new[] { Leg("00001", "A001", "B001"), Leg("00002", "A002", "B002"), Leg("00002", "A003", "B003") }, File.ReadAllLines(Moteur.FichierLegAfter));
@@ -40,9 +41,9 @@ namespace LamdaHad.Tests
                 "0000000002;00000000000000000012;0000000012;02;002;SEJOUR 12" }, File.ReadAllLines(Moteur.FichierRapssIndexAfter));
 
             // before : lignes archivées renumérotées, puis les ajouts numérotés après la base (2)
-            Assert.Equal(new[] { Rapss("00002", "A002", "B002"), Rapss("00002", "A003", "B003"), Rapss("00001", "A001", "B001"), Rapss("00003", "A004", "B004") }, File.ReadAllLines(Moteur.FichierRapssBefore));
-            Assert.Equal(new[] { Sta("00002", "A002"), Sta("00002", "A003"), Sta("00001", "A001"), Sta("00003", "A004") }, File.ReadAllLines(Moteur.FichierStaBefore));
-            Assert.Equal(new[] { Leg("00002", "A002", "B002"), Leg("00002", "A003", "B003"), Leg("00001", "A001", "B001"), Leg("00003", "A004", "B004") }, File.ReadAllLines(Moteur.FichierLegBefore));
+            Assert.Equal(new[] { Rapss("00002", "A002", "B002"), Rapss("00002", "A003", "B003"), Rapss("00001", "A001", "B001"), Rapss("00003", "A004", "B004"), Rapss("00003", "A006", "B006") }, File.ReadAllLines(Moteur.FichierRapssBefore));
+            Assert.Equal(new[] { Sta("00002", "A002"), Sta("00002", "A003"), Sta("00001", "A001"), Sta("00003", "A004"), Sta("00003", "A006") }, File.ReadAllLines(Moteur.FichierStaBefore));
+            Assert.Equal(new[] { Leg("00002", "A002", "B002"), Leg("00002", "A003", "B003"), Leg("00001", "A001", "B001"), Leg("00003", "A004", "B004"), Leg("00003", "A006", "B006") }, File.ReadAllLines(Moteur.FichierLegBefore));
             Assert.Equal(new[] { Ano("00002"), Ano("00001"), Ano("00003") }, File.ReadAllLines(Moteur.FichierAnoBefore));
             Assert.Equal(new[] { Med("00002", "A009", "B009"), Med("00003", "A004", "B004") }, File.ReadAllLines(Moteur.FichierMedBefore));
             Assert.Equal(new[] { "EHPA 1" }, File.ReadAllLines(Moteur.FichierEhpaBefore));
@@ -50,7 +51,8 @@ namespace LamdaHad.Tests
                 "0000000002;00000000000000000012;0000000012;01;001;SEJOUR 12",
                 "0000000002;00000000000000000012;0000000012;02;002;SEJOUR 12",
                 "0000000001;00000000000000000011;0000000011;01;001;SEJOUR 11",
-                "0000000003;00000000000000000014;0000000014;03;007;" }, File.ReadAllLines(Moteur.FichierRapssIndexBefore));
+                "0000000003;00000000000000000014;0000000014;03;007;SEJOUR 14",
+                "0000000003;00000000000000000014;0000000014;04;008;SEJOUR 14" }, File.ReadAllLines(Moteur.FichierRapssIndexBefore));
 
             Assert.Equal(new[] { Finess + ";00001;A001;B001;C;23", Finess + ";00002;A002;B002;R;21", Finess + ";00002;A003;B003;R;22" }, File.ReadAllLines(Moteur.FichierLamdaModif));
             Assert.Equal(new[] { "0000000001;00011;3;A001;B001;C;23", "0000000002;00012;1;A002;B002;R;21", "0000000002;00012;2;A003;B003;R;22" }, File.ReadAllLines(Moteur.FichierLamdaModifLog));

@@ -29,10 +29,10 @@ namespace LamdaHad.Tests
             Jeu.CreerBase(true);
 
             Assert.All(Methodes, m => Assert.True(m()));
-            // 23 index : le nom [traitementrapss.version] ne sert qu'une fois pour les trois tables
-            Assert.Equal(23, NbIndex());
+            // 25 index, dont un index de version pour chacune des trois tables traitemenRapss
+            Assert.Equal(25, NbIndex());
             Assert.All(Methodes, m => Assert.True(m()));
-            Assert.Equal(23, NbIndex());
+            Assert.Equal(25, NbIndex());
         }
 
         [Fact]

@@ -52,7 +52,7 @@ namespace LamdaHad.Tests
 
                 Assert.Equal(new[] { "1", "2", "3", "6", "7", "10" }, EtapesSuivies());
                 Assert.Equal(16, Directory.GetFiles(Moteur.RepExport).Length);
-                Assert.Equal(4, File.ReadAllLines(Moteur.FichierRapssBefore).Length);
+                Assert.Equal(5, File.ReadAllLines(Moteur.FichierRapssBefore).Length);
                 Assert.Equal(12, fenetre.barreProgression.Value);
                 Assert.Equal("Traitement terminé. RPSS archivés : 40 ; RPSS différents : 0 ; RPSS annulés ou remplacés : 3 ; somme de contrôle CNAM : "
                     + ControleCnam.CalcCtlCNAM(), fenetre.labelMessage.Text);

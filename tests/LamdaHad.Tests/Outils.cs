@@ -43,7 +43,8 @@ namespace LamdaHad.Tests
     /// <summary>
     /// Jeu de données d'une transmission : base de travail, fichiers archivés et nouveaux.
     /// Séjours : 00012 (deux séquences, R) et 00011 (une séquence, C) sont remplacés, avec les
-    /// nouveaux numéros 2 et 1 ; 00013 ne change pas ; 00014 est à ajouter.
+    /// nouveaux numéros 2 et 1 ; 00013 ne change pas ; 00014 (deux séquences) est à ajouter. Le
+    /// nouveau fichier MED porte aussi 00015, que la comparaison MED ne connaît pas.
     /// </summary>
     internal static class Jeu
     {
@@ -100,6 +101,7 @@ namespace LamdaHad.Tests
                 Executer(cn, insertionRS, 2, "R", 2, "00012", "A003", "B003", "0000000012", "02", "002", "SEJOUR 12", 22, "IPP2", "ADM12");
                 Executer(cn, insertionRS, 3, "C", 1, "00011", "A001", "B001", "0000000011", "01", "001", "SEJOUR 11", 23, "IPP3", "ADM11");
                 Executer(cn, insertionRS, 4, "A", null, "00014", "A004", "B004", "0000000014", "03", "007", "SEJOUR 14", 24, "IPP4", "ADM14");
+                Executer(cn, insertionRS, 5, "A", null, "00014", "A006", "B006", "0000000014", "04", "008", "SEJOUR 14", 25, "IPP5", "ADM14");
                 foreach (string admission in new[] { "ADM11", "ADM12", "ADM14" })
                     Executer(cn, "INSERT INTO LEG VALUES (@p0)", admission);
                 Executer(cn, "INSERT INTO ENTETE VALUES (@p0)", "STR1");
@@ -134,7 +136,7 @@ namespace LamdaHad.Tests
         public static void EcrireArchive(string dossier)
         {
             Directory.CreateDirectory(dossier);
-            string[][] cles = { new[] { "00012", "A002", "B002" }, new[] { "00012", "A003", "B003" }, new[] { "00011", "A001", "B001" }, new[] { "00013", "A005", "B005" }, new[] { "00014", "A004", "B004" } };
+            string[][] cles = { new[] { "00012", "A002", "B002" }, new[] { "00012", "A003", "B003" }, new[] { "00011", "A001", "B001" }, new[] { "00013", "A005", "B005" }, new[] { "00014", "A004", "B004" }, new[] { "00014", "A006", "B006" } };
             File.WriteAllLines(Path.Combine(dossier, "RAPSS.txt"), cles.Select(c => Rapss(c[0], c[1], c[2])));
             File.WriteAllLines(Path.Combine(dossier, "STA.txt"), cles.Select(c => Sta(c[0], c[1])));
             File.WriteAllLines(Path.Combine(dossier, "LEG.txt"), cles.Select(c => Leg(c[0], c[1], c[2])));
@@ -156,7 +158,7 @@ namespace LamdaHad.Tests
             File.WriteAllLines(Moteur.FichierStaInterface, cles.Select(c => Sta(c[0], c[1])));
             File.WriteAllLines(Moteur.FichierLegInterface, cles.Select(c => Leg(c[0], c[1], c[2])));
             File.WriteAllLines(Moteur.FichierAnoInterface, new[] { Ano("00012"), Ano("00011"), Ano("00013") });
-            File.WriteAllLines(Moteur.FichierMedInterfaceAnonymise, new[] { Med("00013", "A005", "B005"), Med("00012", "A002", "B002"), Med("00011", "A001", "B001") });
+            File.WriteAllLines(Moteur.FichierMedInterfaceAnonymise, new[] { Med("00013", "A005", "B005"), Med("00012", "A002", "B002"), Med("00015", "A007", "B007"), Med("00011", "A001", "B001") });
         }
     }
 }

@@ -157,8 +157,8 @@ namespace Quatevia.Pmsi.LamdaHad.Metier.Archive
             try
             {
                 // The stored name has its ".zip" suffix removed, so the pair is rebuilt as
-                // "<base>_LAMDA.zip" and "<base>_PAPRICA.zip".
-                String fichierin = Moteur.ChaineNomFichierSauvegardeRecherche + @"_LAMDA.zip"; //in
+                // "<base>.zip", the archive whose signature matched, and "<base>_PAPRICA.zip".
+                String fichierin = Moteur.ChaineNomFichierSauvegardeRecherche + @".zip"; //in
                 String fichierout = Moteur.ChaineNomFichierSauvegardeRecherche + @"_PAPRICA.zip"; //out
 
                 // Destination folders are emptied before unzipping so no file from an earlier
@@ -205,7 +205,7 @@ Veuillez vérifier le chemin suivant : " + dossierSauvegarde);
             }
 
             // The pattern also matches the "_PAPRICA.zip" companions, so each of them is tried as
-            // a primary archive too.
+            // a primary archive too; having no companion of its own, it is then skipped.
             listeFichiersSauvegarde = Directory.GetFiles(dossierSauvegarde, filtre);
 
             if (listeFichiersSauvegarde.Length == 0)
@@ -216,7 +216,7 @@ Veuillez vérifier le chemin suivant : " + dossierSauvegarde);
             }
 
             // Files are checked in ordinal name order, so "<base>.zip" comes before its
-            // "_LAMDA.zip" / "_PAPRICA.zip" companions, and the first signature match is returned.
+            // "_PAPRICA.zip" companion, and the first signature match is returned.
             Array.Sort(listeFichiersSauvegarde, StringComparer.Ordinal);
             return SearchSignatureBackUpListFiles(listeFichiersSauvegarde, signature);
 
@@ -274,6 +274,8 @@ Veuillez vérifier le chemin suivant : " + dossierSauvegarde);
 
                 //déziper le fichier associé à l'input de paprica 
                 dossierDeZip = cheminDossierSauvegardeFileciter.Substring(0, cheminDossierSauvegardeFileciter.LastIndexOf(@".zip")) + "_PAPRICA"+ ".zip";
+                // sans compagnon PAPRICA (un compagnon lui-même), on passe au candidat suivant
+                if (!File.Exists(dossierDeZip)) continue;
                 try
                 {
                     // The companion is unzipped into the same folder, so the signature is computed

@@ -524,8 +524,12 @@ namespace Quatevia.Pmsi.LamdaHad.Metier.Export
                     // on traite sur l'index unique NEIP12PZZ mais on remplace le NEIP12
                     noiAnonymise = strCMCSIn.Substring(17, 5);
 
-                    fichierOut = strCMCSIn.Substring(0, 17) + hashEhpa[noiAnonymise].ToString().PadLeft(5, '0') + strCMCSIn.Substring(22);
-                    swMED.WriteLine(fichierOut);
+                    // seuls les identifiants que rend la requête de mapping sont écrits, comme pour le before
+                    if (hashEhpa.Contains(noiAnonymise))
+                    {
+                        fichierOut = strCMCSIn.Substring(0, 17) + hashEhpa[noiAnonymise].ToString().PadLeft(5, '0') + strCMCSIn.Substring(22);
+                        swMED.WriteLine(fichierOut);
+                    }
 
                 }
 
@@ -1355,6 +1359,7 @@ namespace Quatevia.Pmsi.LamdaHad.Metier.Export
                     {
                         compteur++;
                         valeur = Moteur.CompteurReindexationRapss + compteur;
+                        IPPPrec = IPPRef;
                     }
 
                     // Assemblage des valeurs avec les formats
@@ -1368,7 +1373,8 @@ namespace Quatevia.Pmsi.LamdaHad.Metier.Export
                               datardr[3].ToString().PadLeft(2, '0') +
                               StringsLamdaHad.Separator +
                               datardr[4].ToString().PadLeft(3, '0') +
-                              StringsLamdaHad.Separator;
+                              StringsLamdaHad.Separator +
+                              datardr[5];
 
                     swRapssIndex.WriteLine(fichier);
                 }
