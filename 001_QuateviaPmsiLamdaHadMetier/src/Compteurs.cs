@@ -1,5 +1,3 @@
-using System.Runtime.CompilerServices;
-
 namespace Quatevia.Pmsi.LamdaHad.Metier
 {
 	/// <summary>
@@ -46,12 +44,10 @@ namespace Quatevia.Pmsi.LamdaHad.Metier
 		/// </summary>
 		public static double NbMedNouveaux
 		{
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
 				return _nbMedNouveaux;
 			}
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
 				_nbMedNouveaux = value;
@@ -60,12 +56,10 @@ namespace Quatevia.Pmsi.LamdaHad.Metier
 
 		public static double NbMedModifies
 		{
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
 				return _nbMedModifies;
 			}
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
 				_nbMedModifies = value;
@@ -74,12 +68,10 @@ namespace Quatevia.Pmsi.LamdaHad.Metier
 
 		public static double NbMedSupprimes
 		{
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
 				return _nbMedSupprimes;
 			}
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
 				_nbMedSupprimes = value;
@@ -88,12 +80,10 @@ namespace Quatevia.Pmsi.LamdaHad.Metier
 
 		public static double NbRpssAnnuleRemplace
 		{
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
 				return _nbRpssAnnuleRemplace;
 			}
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
 				_nbRpssAnnuleRemplace = value;
@@ -102,12 +92,10 @@ namespace Quatevia.Pmsi.LamdaHad.Metier
 
 		public static double NbRpssArchive
 		{
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
 				return _nbRpssArchive;
 			}
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
 				_nbRpssArchive = value;
@@ -116,12 +104,10 @@ namespace Quatevia.Pmsi.LamdaHad.Metier
 
 		public static double NbRpssInterface
 		{
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
 				return _nbRpssInterface;
 			}
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
 				_nbRpssInterface = value;
@@ -130,12 +116,10 @@ namespace Quatevia.Pmsi.LamdaHad.Metier
 
 		public static double NbRpssNouveaux
 		{
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
 				return _nbRpssNouveaux;
 			}
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
 				_nbRpssNouveaux = value;
@@ -144,12 +128,10 @@ namespace Quatevia.Pmsi.LamdaHad.Metier
 
 		public static double NbRpssModifies
 		{
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
 				return _nbRpssModifies;
 			}
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
 				_nbRpssModifies = value;
@@ -158,12 +140,10 @@ namespace Quatevia.Pmsi.LamdaHad.Metier
 
 		public static double NbRpssSupprimes
 		{
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
 				return _nbRpssSupprimes;
 			}
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
 				_nbRpssSupprimes = value;
@@ -172,12 +152,10 @@ namespace Quatevia.Pmsi.LamdaHad.Metier
 
 		public static double NbRpssDifferents
 		{
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
 				return _nbRpssDifferents;
 			}
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
 				_nbRpssDifferents = value;
@@ -186,12 +164,10 @@ namespace Quatevia.Pmsi.LamdaHad.Metier
 
 		public static double NbAnoHospArchive
 		{
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
 				return _nbAnoHospArchive;
 			}
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
 				_nbAnoHospArchive = value;
@@ -200,12 +176,10 @@ namespace Quatevia.Pmsi.LamdaHad.Metier
 
 		public static double NbAnoHospInterface
 		{
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
 				return _nbAnoHospInterface;
 			}
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
 				_nbAnoHospInterface = value;
@@ -214,12 +188,10 @@ namespace Quatevia.Pmsi.LamdaHad.Metier
 
 		public static double NbAnoHospModifies
 		{
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
 				return _nbAnoHospModifies;
 			}
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
 				_nbAnoHospModifies = value;
@@ -229,7 +201,6 @@ namespace Quatevia.Pmsi.LamdaHad.Metier
 		/// <summary>
 		/// Sets the thirteen totals back to zero before a new run.
 		/// </summary>
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		public static void InitCompteurs()
 		{
 			_nbRpssArchive = 0.0;
@@ -250,7 +221,6 @@ namespace Quatevia.Pmsi.LamdaHad.Metier
 		/// <summary>
 		/// The constructor sets no state of its own; all totals live in the static fields.
 		/// </summary>
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		public Compteurs()
 		{
 		}

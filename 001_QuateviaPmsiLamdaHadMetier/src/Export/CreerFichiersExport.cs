@@ -1,7 +1,6 @@
 using Quatevia.Pmsi.LamdaHad.Donnees;
 using Quatevia.Pmsi.LamdaHad.Metier.Tri;
 using System.Collections;
-using System.Runtime.CompilerServices;
 using System.Windows.Forms;
 
 namespace Quatevia.Pmsi.LamdaHad.Metier.Export
@@ -18,7 +17,6 @@ namespace Quatevia.Pmsi.LamdaHad.Metier.Export
         /// Construct file to export.
         /// </summary>
         /// <returns>boolean.</returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static bool Generer()
         {
             // Order matters: GenererRapssStaAfter sets Moteur.CompteurReindexationRapss, and every
@@ -43,7 +41,6 @@ namespace Quatevia.Pmsi.LamdaHad.Metier.Export
         /// Construct the after files to export.
         /// </summary>
         /// <returns>boolean.</returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private static bool GenererAfter()
         {
             if (!GenererRapssStaAfter())
@@ -73,7 +70,6 @@ namespace Quatevia.Pmsi.LamdaHad.Metier.Export
         /// Construct the before files to export.
         /// </summary>
         /// <returns>boolean.</returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private static bool GenererBefore()
         {
             if (!GenererRapssStaBefore())
@@ -102,7 +98,6 @@ namespace Quatevia.Pmsi.LamdaHad.Metier.Export
         /// Construct the specific RAPSS and STA after files to export.
         /// </summary>
         /// <returns>boolean.</returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private static bool GenererRapssStaAfter()
         {
             System.Data.SQLite.SQLiteConnection cn = null;
@@ -226,7 +221,6 @@ namespace Quatevia.Pmsi.LamdaHad.Metier.Export
         /// Construct the LEG after files to export.
         /// </summary>
         /// <returns>boolean.</returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private static bool GenererLegAfter()
         {
             System.Data.SQLite.SQLiteConnection cn = null;
@@ -336,7 +330,6 @@ namespace Quatevia.Pmsi.LamdaHad.Metier.Export
         /// Construct the specific ANO after file to export.
         /// </summary>
         /// <returns>boolean.</returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private static bool GenererAnoAfter()
         {
             System.Data.SQLite.SQLiteConnection cn = null;
@@ -428,7 +421,6 @@ namespace Quatevia.Pmsi.LamdaHad.Metier.Export
         /// Construct the specific EHPA after file to export.
         /// </summary>
         /// <returns>boolean.</returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private static bool GenererEhpaAfter()
         {
             string strbase = string.Empty;
@@ -459,7 +451,6 @@ namespace Quatevia.Pmsi.LamdaHad.Metier.Export
         /// Construct the specific MED after file to export.
         /// </summary>
         /// <returns>boolean.</returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private static bool GenererMedAfter()
         {
             System.Data.SQLite.SQLiteConnection cn = null;
@@ -561,7 +552,6 @@ namespace Quatevia.Pmsi.LamdaHad.Metier.Export
         /// Construct the specific RAPSS INDEX after file to export.
         /// </summary>
         /// <returns>boolean.</returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private static bool GenererRapssIndexAfter()
         {
             System.Data.SQLite.SQLiteConnection cn = null;
@@ -640,7 +630,6 @@ namespace Quatevia.Pmsi.LamdaHad.Metier.Export
         /// Construct the specific RAPSS and STA before files to export.
         /// </summary>
         /// <returns>boolean.</returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private static bool GenererRapssStaBefore()
         {
             System.Data.SQLite.SQLiteConnection cn = null;
@@ -798,7 +787,6 @@ namespace Quatevia.Pmsi.LamdaHad.Metier.Export
         /// Construct the LEG Before file to export.
         /// </summary>
         /// <returns>boolean.</returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private static bool GenererLegBefore()
         {
             System.Data.SQLite.SQLiteConnection cn = null;
@@ -958,7 +946,6 @@ namespace Quatevia.Pmsi.LamdaHad.Metier.Export
         /// Construct the specific ANO before file to export.
         /// </summary>
         /// <returns>boolean.</returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private static bool GenererAnoBefore()
         {
             System.Data.SQLite.SQLiteConnection cn = null;
@@ -1084,7 +1071,6 @@ namespace Quatevia.Pmsi.LamdaHad.Metier.Export
         /// Construct the specific EHPA before file to export.
         /// </summary>
         /// <returns>boolean.</returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private static bool GenererEhpaBefore()
         {
             string strbase = string.Empty;
@@ -1112,7 +1098,6 @@ namespace Quatevia.Pmsi.LamdaHad.Metier.Export
         /// Construct the specific MED before file to export.
         /// </summary>
         /// <returns>boolean.</returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private static bool GenererMedBefore()
         {
             System.Data.SQLite.SQLiteConnection cn = null;
@@ -1285,7 +1270,6 @@ namespace Quatevia.Pmsi.LamdaHad.Metier.Export
         /// Construct the specific RAPSS INDEX before file to export.
         /// </summary>
         /// <returns>boolean.</returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private static bool GenererRapssIndexBefore()
         {
             System.Data.SQLite.SQLiteConnection cn = null;
@@ -1402,7 +1386,6 @@ namespace Quatevia.Pmsi.LamdaHad.Metier.Export
         /// <summary>
         /// Construct the tri file
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private static bool TrierFicMed(string fic)
         {
 
@@ -1424,7 +1407,6 @@ namespace Quatevia.Pmsi.LamdaHad.Metier.Export
         /// Construct the LAMDAHAD Modif file to export.
         /// </summary>
         /// <returns>boolean.</returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private static bool GenererLamdaModif()
         {
             System.Data.SQLite.SQLiteConnection cn = null;
