@@ -59,7 +59,7 @@ namespace Quatevia.Pmsi.LamdaHad.Metier
             StreamWriter fichierLog = null;
             // The step number must lie within the bar's range, or setting Value throws before
             // anything is logged.
-            _progressBar.Value = Convert.ToInt32(noEtape);
+            _progressBar.Value = noEtape;
             _msgLabel.Text = titre;
             // Lets the form repaint during a long run on the UI thread; user input is also
             // processed here, so re-entrant events can occur.
@@ -77,7 +77,7 @@ namespace Quatevia.Pmsi.LamdaHad.Metier
                 // s as 0.
                 TempsIntervalle = TempsIntervalle / 60; //passage en minutes
                 string LigneEcrite = euocZeaTqrofYprxfY.escfZ5regnyCNJdaXH.e3u2EZYMB(20302) +
-                    Convert.ToInt32(noEtape) +   euocZeaTqrofYprxfY.escfZ5regnyCNJdaXH.e3u2EZYMB(20322) + titre +
+                    noEtape +   euocZeaTqrofYprxfY.escfZ5regnyCNJdaXH.e3u2EZYMB(20322) + titre +
                     euocZeaTqrofYprxfY.escfZ5regnyCNJdaXH.e3u2EZYMB(20328) + TempsIntervalle;
                 fichierLog.WriteLine(LigneEcrite);
             }

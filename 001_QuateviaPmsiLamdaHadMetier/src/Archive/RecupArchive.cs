@@ -29,8 +29,6 @@ namespace Quatevia.Pmsi.LamdaHad.Metier.Archive
 
             FileInfo infoFichiers = null; // initialisation d'un fichier analysé
 
-            string annee;
-            string numerofichier = string.Empty;
             string chainePart;
             // Out parameters must be assigned before the try body can return or the catch
             // returns, which is why both are cleared first.
@@ -132,8 +130,8 @@ namespace Quatevia.Pmsi.LamdaHad.Metier.Archive
                 // Only archives named with the run's year and period are searched.
                 Moteur.ChaineNomFichierSauvegardeRecherche = SearchBackUpFile(
                    Moteur.ChaineNoFiness,   
-                   (Convert.ToString(Moteur.ChaineAnnee)),
-                   (Convert.ToString(Moteur.ChainePeriode)),
+                   Moteur.ChaineAnnee,
+                   Moteur.ChainePeriode,
                    Moteur.ChaineSignatureArchiveEpmsiRecherche,
                    Moteur.DossierSauvegardeRecherche);
             }

@@ -111,7 +111,6 @@ namespace Quatevia.Pmsi.LamdaHad.Metier.Export
             string strCMCS = null;
             string strStaS14 = null;
             string strFichierOut = null;
-            int compteur = 0;
 
             // On détermine les RAPSS et STAS à remplacer ou à annuler
             try
@@ -161,7 +160,6 @@ namespace Quatevia.Pmsi.LamdaHad.Metier.Export
                             // on adapte également la ligne S14 correspondante
                             strFichierOut = strStaS14.Substring(0, 9) + datardr[0].ToString().PadLeft(5, '0') + strStaS14.Substring(14);
                             swStaS14.WriteLine(strFichierOut);
-                            compteur++;
                             // One output line per query row; the break moves on to the next row
                             // and resumes the file from the line after the match.
                             break;
@@ -230,7 +228,6 @@ namespace Quatevia.Pmsi.LamdaHad.Metier.Export
             System.IO.StreamWriter swLEG = null;
 
             string strCMCSIn = null;
-            int compteur = 0;
 
             // On détermine les LEG à remplacer ou à annuler
             try
@@ -285,7 +282,6 @@ namespace Quatevia.Pmsi.LamdaHad.Metier.Export
 
                                 swLEG.WriteLine(BORLEG);
 
-                                compteur++;
                                 break;
                             }
                         }
@@ -423,9 +419,6 @@ namespace Quatevia.Pmsi.LamdaHad.Metier.Export
         /// <returns>boolean.</returns>
         private static bool GenererEhpaAfter()
         {
-            string strbase = string.Empty;
-            string fichierSQLite = string.Empty;
-
             try
             {
                 if (System.IO.File.Exists(Moteur.FichierEhpaArchive))
@@ -797,7 +790,6 @@ namespace Quatevia.Pmsi.LamdaHad.Metier.Export
 
             string strCMCSIn = null;
             string Fichier = null;
-            int compteur = 0;
 
             // On détermine les LEG à remplacer ou à annuler
             try
@@ -843,7 +835,6 @@ namespace Quatevia.Pmsi.LamdaHad.Metier.Export
 
                                 swLEG.WriteLine(Fichier);
 
-                                compteur++;
                                 break;
                             }
                         }
@@ -910,7 +901,6 @@ namespace Quatevia.Pmsi.LamdaHad.Metier.Export
 
                                 swLEG.WriteLine(Fichier);
 
-                                compteur++;
                                 idPrec = datardr[1].ToString();
                                 break;
                             }
@@ -1073,9 +1063,6 @@ namespace Quatevia.Pmsi.LamdaHad.Metier.Export
         /// <returns>boolean.</returns>
         private static bool GenererEhpaBefore()
         {
-            string strbase = string.Empty;
-            string fichierSQLite = string.Empty;
-
             try
             {
                 if (System.IO.File.Exists(Moteur.FichierEhpaArchive))
@@ -1113,7 +1100,6 @@ namespace Quatevia.Pmsi.LamdaHad.Metier.Export
 
             Hashtable hashEhpa = new Hashtable();
             Hashtable hashComparaison = new Hashtable();
-            string noiAnonymise = null;
             string NOIPNEIP = null;
 
             try
