@@ -139,11 +139,6 @@ namespace Quatevia.Pmsi.LamdaHad.Donnees
                 Commande.ExecuteNonQuery();
                 Commande.CommandText = "CREATE  INDEX IF NOT EXISTS [Nveaux.depidentif] ON NvauxModif(depidentif ASC) ";
                 Commande.ExecuteNonQuery();
-                // SQLite accepts text that is only a comment and executes nothing for it.
-                Commande.CommandText = "-- index NvauxModif 3";
-                Commande.ExecuteNonQuery();
-                Commande.CommandText = "-- index NvauxModif 4";
-                Commande.ExecuteNonQuery();
 
 
             }
@@ -177,7 +172,7 @@ namespace Quatevia.Pmsi.LamdaHad.Donnees
             SQLiteCommand Commande = null;
             try
             {
-                string ConnectionString = "Data Source=" + paramSQLite.baseSQLite + ";Version=3;Compress=True;"; ;
+                string ConnectionString = "Data Source=" + paramSQLite.baseSQLite + ";Version=3;Compress=True;";
 
                 Con = new SQLiteConnection(ConnectionString);
                 Con.Open();
@@ -277,7 +272,7 @@ namespace Quatevia.Pmsi.LamdaHad.Donnees
             SQLiteCommand Commande = null;
             try
             {
-                string ConnectionString = "Data Source=" + paramSQLite.baseSQLite + ";Version=3;Compress=True;"; ;
+                string ConnectionString = "Data Source=" + paramSQLite.baseSQLite + ";Version=3;Compress=True;";
 
                 Con = new SQLiteConnection(ConnectionString);
                 Con.Open();

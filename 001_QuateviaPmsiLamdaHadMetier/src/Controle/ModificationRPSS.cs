@@ -16,14 +16,14 @@ namespace Quatevia.Pmsi.LamdaHad.Metier.Controle
             System.Data.SQLite.SQLiteCommand commandTravail = null;
             // The flag is cleared before any early return so a failed check never leaves a flag
             // from an earlier run.
-            Quatevia.Pmsi.LamdaHad.Metier.Moteur.BooleenNbRPSSModifSup5Pourcent = false;
+            Moteur.BooleenNbRPSSModifSup5Pourcent = false;
             if (!Rapport.GenerationRapport.CountNbRpssArchive())
             {
                 return false;
             }
             // Threshold is 5% of the archived count, e.g. 2000 archived records give 100, so 101
             // differing records raise the flag and exactly 100 do not.
-            Double nbSeuil = Quatevia.Pmsi.LamdaHad.Metier.Compteurs.NbRpssArchive * 0.05;
+            Double nbSeuil = Compteurs.NbRpssArchive * 0.05;
             try
             {
                 // Ouverture d'une connexion sur la base
@@ -43,26 +43,26 @@ namespace Quatevia.Pmsi.LamdaHad.Metier.Controle
                 commandTravail.CommandText = euocZeaTqrofYprxfY.escfZ5regnyCNJdaXH.e3u2EZYMB(19944);
                 // Reset first so a failed scalar read leaves zero rather than the previous run's
                 // count.
-                Quatevia.Pmsi.LamdaHad.Metier.Compteurs.NbRpssDifferents = 0;
-                Quatevia.Pmsi.LamdaHad.Metier.Compteurs.NbRpssDifferents = Convert.ToDouble( commandTravail.ExecuteScalar());
-                if (Quatevia.Pmsi.LamdaHad.Metier.Compteurs.NbRpssDifferents  > nbSeuil )
+                Compteurs.NbRpssDifferents = 0;
+                Compteurs.NbRpssDifferents = Convert.ToDouble( commandTravail.ExecuteScalar());
+                if (Compteurs.NbRpssDifferents  > nbSeuil )
                 {
                     // With no exemption list every facility over the threshold is flagged; a
                     // facility listed there is never flagged.
-                    if (Quatevia.Pmsi.LamdaHad.Metier.Moteur.Finness5 != null )
+                    if (Moteur.Finness5 != null )
                     {
-                        if (Quatevia.Pmsi.LamdaHad.Metier.Moteur.Finness5.Contains(Quatevia.Pmsi.LamdaHad.Metier.Moteur.ChaineNoFiness ))
+                        if (Moteur.Finness5.Contains(Moteur.ChaineNoFiness ))
                         {
-                            Quatevia.Pmsi.LamdaHad.Metier.Moteur.BooleenNbRPSSModifSup5Pourcent = false;
+                            Moteur.BooleenNbRPSSModifSup5Pourcent = false;
                         }
                         else
                         {
-                            Quatevia.Pmsi.LamdaHad.Metier.Moteur.BooleenNbRPSSModifSup5Pourcent = true;
+                            Moteur.BooleenNbRPSSModifSup5Pourcent = true;
                         }
                     }
                     else
                     {
-                        Quatevia.Pmsi.LamdaHad.Metier.Moteur.BooleenNbRPSSModifSup5Pourcent = true;
+                        Moteur.BooleenNbRPSSModifSup5Pourcent = true;
                     }
                 }
                 return true;
