@@ -228,7 +228,7 @@ Veuillez vérifier le chemin suivant : " + dossierSauvegarde);
         /// <returns>chemin de la signature reconnue</returns>
         private static string SearchSignatureBackUpListFiles(string[] listeFichiersSauvegarde, string laSignature)
         {
-            string dossierDeZip;
+            string fichierZipPaprica;
             string[] allfiles = null;
             string[] files = null;
 
@@ -241,7 +241,7 @@ Veuillez vérifier le chemin suivant : " + dossierSauvegarde);
 
             if (!Directory.Exists(repTravail)) Directory.CreateDirectory(repTravail);
             else Dossier.SupprimeFichiers(repTravail);
-            foreach (string cheminDossierSauvegardeFileciter in listeFichiersSauvegarde)
+            foreach (string cheminFichierSauvegarde in listeFichiersSauvegarde)
             {
                 try
                 {
@@ -253,38 +253,38 @@ Veuillez vérifier le chemin suivant : " + dossierSauvegarde);
                     // Any failure to clear the working folder aborts the whole search instead of
                     // skipping this candidate.
                     throw new ArgumentException(
-                        "Erreur dans le fichier de sauvegarde associé aux archives LAMDA : Le fichier représente un autre type de fichier de sauvegarde", cheminDossierSauvegardeFileciter);
+                        "Erreur dans le fichier de sauvegarde associé aux archives LAMDA : Le fichier représente un autre type de fichier de sauvegarde", cheminFichierSauvegarde);
                 }
 
                 try
                 {
                     //déziper le fichier associé à l'archive LAMDA
                     Dossier.SupprimeFichiers(repTravail);
-                    Util.DezipperDossier(cheminDossierSauvegardeFileciter, repTravail);
+                    Util.DezipperDossier(cheminFichierSauvegarde, repTravail);
                 }
                 catch (Exception e)
                 {
                     Dossier.SupprimeFichiers(repTravail);
                     MessageBox.Show(e.Message);
                     throw new ArgumentException(
-                        "Le fichier de sauvegarde n’est pas reconnu comme une archive LAMDA", cheminDossierSauvegardeFileciter);
+                        "Le fichier de sauvegarde n’est pas reconnu comme une archive LAMDA", cheminFichierSauvegarde);
                 }
 
                 //déziper le fichier associé à l'input de paprica 
-                dossierDeZip = cheminDossierSauvegardeFileciter.Substring(0, cheminDossierSauvegardeFileciter.LastIndexOf(@".zip")) + "_PAPRICA"+ ".zip";
+                fichierZipPaprica = cheminFichierSauvegarde.Substring(0, cheminFichierSauvegarde.LastIndexOf(@".zip")) + "_PAPRICA"+ ".zip";
                 // sans compagnon PAPRICA (un compagnon lui-même), on passe au candidat suivant
-                if (!File.Exists(dossierDeZip)) continue;
+                if (!File.Exists(fichierZipPaprica)) continue;
                 try
                 {
                     // The companion is unzipped into the same folder, so the signature is computed
                     // over the contents of both archives together.
-                    Util.DezipperDossier(dossierDeZip, repTravail);
+                    Util.DezipperDossier(fichierZipPaprica, repTravail);
                 }
                 catch
                 {
                     Dossier.SupprimeFichiers(repTravail);
                     throw new ArgumentException(
-                        @"Erreur dans le fichier de sauvegarde associé aux archives PAPRICA : Le fichier représente un autre type de fichier de sauvegarde", dossierDeZip);
+                        @"Erreur dans le fichier de sauvegarde associé aux archives PAPRICA : Le fichier représente un autre type de fichier de sauvegarde", fichierZipPaprica);
                 }
 
 
@@ -306,8 +306,8 @@ Veuillez vérifier le chemin suivant : " + dossierSauvegarde);
                     Dossier.SupprimeFichiers(repTravail);
                     // The returned path has ".zip" removed; the caller appends the suffixes for
                     // both archives.
-                    string cheminDossierDesSauvegardes = cheminDossierSauvegardeFileciter.Substring(0, cheminDossierSauvegardeFileciter.LastIndexOf(@".zip"));
-                    return cheminDossierDesSauvegardes;
+                    string nomFichierSauvegarde = cheminFichierSauvegarde.Substring(0, cheminFichierSauvegarde.LastIndexOf(@".zip"));
+                    return nomFichierSauvegarde;
                 }
 
             }
