@@ -1,8 +1,3 @@
-using Quatevia.Pmsi.LamdaHad.Donnees;
-using System.Windows.Forms;
-using Quatevia.Pmsi.Utils;
-using Quatevia;
-
 namespace Quatevia.Pmsi.LamdaHad.Metier.Rapport
 {
     /// <summary>
